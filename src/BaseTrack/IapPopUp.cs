@@ -1,0 +1,7 @@
+namespace BaseTrack
+{
+    public class IapPopUp : BasePopUp
+    {
+        public enum IapShopType { None, Full_Level }
+    }
+}

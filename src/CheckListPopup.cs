@@ -1,0 +1,4 @@
+using BaseTrack;
+
+public class CheckListPopup : BasePopUp
+{ }

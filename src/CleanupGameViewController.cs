@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CleanupGameViewController : MonoBehaviour
+{
+    public void OnChangeFragranceDone()
+    {
+        Debug.Log("OnChangeFragranceDone");
+    }
+}
