@@ -24,7 +24,7 @@ public class GameTests
     public void ShowUI_ThenHideFirstBar()
     {
         var ui = Scenes.Cleanup();
-        Assert.Equal("UI:False(-90, 0) UI:False(-120, 0)", State(ui.firstBar, ui.secondBar));
+        Assert.Equal("UI:False(-90, 0) UI:False(-120, 0) UI:False(0, 0)", State(ui.firstBar, ui.secondBar, ui.FragranceIcons));
         ui.StartCoroutine(ui.ShowUI());
         PlayerLoop.Run(3);
         Assert.Equal("UI:True(85, 0)", State(ui.firstBar));
