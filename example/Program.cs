@@ -7,7 +7,6 @@ using Bone2D;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The editor's part: each builder makes a scene's objects as its scene file would hold them.
 public static class Scenes
 {
     static Transform s_Root;
@@ -71,7 +70,6 @@ public static class Scenes
         return Open(story);
     }
 
-    // The previous scene leaves; the new one stays inactive until every field is set.
     static Transform NewScene(string name)
     {
         if (s_Root) GameObject.Destroy(s_Root.gameObject);
@@ -144,13 +142,11 @@ public static class Program
         Show("ShowProgressPopup", 0.5f, ui, () => ui.ShowProgressPopup(ui.transform.Find("BtnProgress")));
         Print(GameObject.Find("MakeupChecklistPopup").transform, "");
         Show("HideFirstBar", 0.5f, ui, ui.HideFirstBar);
-        Console.WriteLine("BlockLayer2 left: " + (GameObject.Find("BlockLayer2") != null));
     }
 
     static void Boom()
     {
         var boom = Scenes.Boom();
-        Show("before", 0.1f, boom, () => { });
         Show("target active", 0.1f, boom, () => boom.target.SetActive(true));
     }
 
@@ -167,7 +163,6 @@ public static class Program
         BottomText bottomText = story.bottomText;
         var voice = AudioHelper.Instance.GetComponentInChildren<AudioSource>();
         story.StartStory();
-        // Next is pressed once each line's voice has ended, and the skip button after skipAfter lines.
         for (int line = 0, frame = 0; !ended && frame < 30 * 600; frame++)
         {
             bool playing = voice.isPlaying;

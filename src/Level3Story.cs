@@ -77,6 +77,7 @@ public class Level3Story : MonoBehaviour
 
         var time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => { });
         yield return new WaitForSeconds(time + 0.5f);
+        Skip();
     }
 
     private void CheckRoleAnimation(SoundTimeLinePlayer.TimeLineData data)
@@ -161,6 +162,7 @@ public class Level3Story : MonoBehaviour
 
     private void OnFinish()
     {
+        bottomText.OnNextClick -= Skip;
         // The armatures are destroyed and the fields cleared, so CheckRoleAnimation must not run
         // after this.
         Destroy(alanArmature.gameObject);

@@ -67,6 +67,7 @@ public class Level4Story : MonoBehaviour
 
         var time = AudioHelper.Instance.PlaySoundEffectWithText(data.filePath, data.text, dir, () => { });
         yield return new WaitForSeconds(time + 0.5f);
+        Skip();
     }
 
     private void CheckRoleAnimation(SoundTimeLinePlayer.TimeLineData data)
@@ -124,6 +125,7 @@ public class Level4Story : MonoBehaviour
 
     private void OnFinish()
     {
+        bottomText.OnNextClick -= Skip;
         var btn = GameObject.Find("SkipBtn");
         if (btn != null)
         {

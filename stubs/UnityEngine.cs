@@ -124,7 +124,6 @@ namespace UnityEngine
             }
         }
 
-        // One step a frame: a nested routine runs in place, and a wait holds until its time has passed.
         static IEnumerator Flatten(IEnumerator routine)
         {
             while (routine.MoveNext())

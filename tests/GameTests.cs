@@ -130,6 +130,7 @@ public class GameTests
             seen += story.bottomText.headIcon.sprite.name + " " + armatures.Single(a => a.gameObject.activeSelf).animator.state + ",";
             story.bottomText.ClickNext();
         }
+        story.bottomText.ClickNext();
         Assert.Equal("Teacher greet,Teacher explain,Teacher point,Teacher ask,Alan answer,Teacher thank,Alan ask,Teacher show,Mia look,Mia cheer,", seen);
         string text = log.ToString();
         Assert.InRange(text.IndexOf("Vo/lab"), text.IndexOf("Vo/level3_8"), text.IndexOf("Vo/level3_9"));
@@ -138,13 +139,14 @@ public class GameTests
     }
 
     [Fact]
-    public void Level3_SkipAll()
+    public void Level3_NextLineWithoutClick_SkipAll()
     {
         var story = Scenes.Level3(null);
         bool ended = false;
         story.OnStoryEnd += () => ended = true;
         story.StartStory();
-        PlayerLoop.Run(0.5f);
+        PlayerLoop.Run(2.5f);
+        Assert.Equal("explain", story.teacherArmature.animator.state);
         var voice = AudioHelper.Instance.GetComponentInChildren<AudioSource>();
         story.SkipAll();
         Assert.False(voice.isPlaying || story.bottomText.gameObject.activeSelf || GameObject.Find("SkipBtn"));
@@ -163,6 +165,18 @@ public class GameTests
         PlayerLoop.Run(0.5f);
         story.SkipAll();
         Assert.Matches("goggles.*pour.*drop.*story end", log.ToString().Replace("\n", ""));
+    }
+
+    [Fact]
+    public void Level4_PlaysToTheEndWithoutClick_EndsOnce()
+    {
+        var story = Scenes.Level4(null);
+        int ends = 0;
+        story.OnStoryEnd += () => ends++;
+        story.StartStory();
+        PlayerLoop.Run(8);
+        story.bottomText.ClickNext();
+        Assert.Equal(1, ends);
     }
 
     [Fact]
