@@ -47,8 +47,7 @@ public class Level3Story : MonoBehaviour
         _totalDialogueCount = _datas.Count;
         // One facing flag per line in playback order; the dialogue must not have more lines than
         // this array has entries.
-        var a = new[] {false, false, true, false, true, false, true, false, true, false};
-        _direction = a.ToList();
+        _direction = new[] {false, false, true, false, true, false, true, false, true, false}.ToList();
     }
 
    

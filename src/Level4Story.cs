@@ -50,8 +50,7 @@ public class Level4Story : MonoBehaviour
         _datas = SoundTimeLinePlayer.Instance.ReadVoiceData(dialogueCsv.ToString()).ToList();
         _totalDialogueCount = _datas.Count;
         // One facing flag per line; more lines than this array holds would run past its end.
-        var a = new[] { false, true, false, false, true, false, true, false, true, false };
-        _direction = a.ToList();
+        _direction = new[] { false, true, false, false, true, false, true, false, true, false }.ToList();
     }
 
     private IEnumerator StartDialogue()
