@@ -20,8 +20,7 @@ public class ExperimentBoom : MonoBehaviour
         target = null;
         for (int i = 0; i < transform.childCount; i++)
         {
-            Transform f = transform.GetChild(i);
-            f.gameObject.SetActive(true);
+            transform.GetChild(i).gameObject.SetActive(true);
         }
     }
 
